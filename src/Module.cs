@@ -76,11 +76,16 @@ internal partial class Module {
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern uint _WinMainCRTStartup();
 
+    [System.STAThread]
+    public static unsafe int Main()
+    {
+        return WinMain(null, null, null, 0);
+    }
+
     public static unsafe int WinMain(HINSTANCE__* hInstance, HINSTANCE__* hPrevInstance, sbyte* lpCmdLine, int nCmdShow)
     {
-        // Windows Forms needs a single-threaded apartment on the UI thread for COM-based features,
-        // so set it before the first form is created.
-        Thread.CurrentThread.ApartmentState = ApartmentState.STA;
+        // Windows Forms needs a single-threaded apartment on the UI thread for COM-based features;
+        // [STAThread] on Main sets it before the first form is created.
         Application.Run(new CompilationCleaner.MainFrm());
         return 0;
     }

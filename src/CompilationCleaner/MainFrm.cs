@@ -335,6 +335,72 @@ namespace CompilationCleaner
 
         // ............................................................
         //
+        unsafe private void btnScan_Click( object sender, System.EventArgs e )
+        {
+            // While a scan runs the button stops it, as Escape does.
+            if( m_pBtnScan.Tag != null )
+            {
+                s_bStop = true;
+                return;
+            }
+
+            String sPaths = m_pCboPaths.Text.Trim();
+
+            if( sPaths.Length != 0 )
+            {
+                _AddPathToCboBox( sPaths );
+            }
+
+            MStorage.PattColl pColl =
+                m_pStorage.m_pStore.pColls[ m_pCboFilter.SelectedIndex ] as MStorage.PattColl;
+            MFindFilesByPatternAndSig.ManagedPatternGroup[] aGrps =
+                new MFindFilesByPatternAndSig.ManagedPatternGroup[ pColl.pGroups.Count ];
+
+            for( int i = 0; i < aGrps.Length; i++ )
+            {
+                MStorage.PattGroup pGrp = pColl.pGroups[ i ] as MStorage.PattGroup;
+
+                aGrps[ i ] = new MFindFilesByPatternAndSig.ManagedPatternGroup();
+                aGrps[ i ].uSigID = pGrp.uSigID;
+                aGrps[ i ].signature = pGrp.aSig;
+                aGrps[ i ].aPatts = pGrp.aPattStrs;
+            }
+
+            m_pLV.Items.Clear();
+            m_uFound = 0;
+            m_uEmpties = 0;
+            m_qwBytes = 0;
+            s_bStop = false;
+
+            // SearchDoneCB restores the button when the finder is through.
+            m_pBtnScan.Tag = sPaths;
+            m_pBtnScan.Text = "Stop Scan";
+            m_pBtnScan.ForeColor = Color.Red;
+
+            // The finder thread hands every report to the UI thread, which alone may change the
+            // controls.
+            _FinderThread pFT;
+
+            fixed( bool* pbStop = &s_bStop )
+            {
+                pFT = new _FinderThread(
+                    delegate( MFindFilesByPatternAndSig.ManagedFileData pFD )
+                    {
+                        Invoke( new MFindFilesByPatternAndSig.DelFileCB( FileFoundCB ), pFD );
+                    },
+                    delegate { Invoke( new _FinderThread.DelSrchDoneCB( SearchDoneCB ) ); },
+                    aGrps, sPaths.Split( ';' ), m_chkSubDirs.Checked, pbStop );
+            }
+
+            System.Threading.Thread pThread =
+                new System.Threading.Thread( new System.Threading.ThreadStart( pFT.ThreadProc ) );
+
+            pThread.IsBackground = true;
+            pThread.Start();
+        }
+
+        // ............................................................
+        //
         private void btnBrowse_Click( object sender, System.EventArgs e )
         {
             RegistryKey pVsKey = Registry.CurrentUser.OpenSubKey(
@@ -426,6 +492,17 @@ namespace CompilationCleaner
             m_aExtStrs[ i ] = psExtLwr;
 
             return i;
+        }
+
+        // ............................................................
+        //
+        /// <summary>
+        /// Stand-in: the original asked the Windows shell (SHGetFileInfoA) for the extension's
+        /// small icon; Mono has no shell, so every extension gets the same stock icon.
+        /// </summary>
+        private static Icon _GetAssociatedSmIcon( String psExtLwr )
+        {
+            return SystemIcons.WinLogo;
         }
 
 		// ............................................................

@@ -1,0 +1,25 @@
+// Stand-in: opaque declarations of the Windows SDK and C++ library types that Module.cs (the native
+// part, written as unsafe C#) names. That code cannot run under Mono and no job reaches it; these
+// only let it compile.
+internal struct b { }
+internal struct d { }
+internal struct g { }
+internal struct h { }
+internal struct i { }
+internal struct j { }
+internal struct k { }
+internal struct exception { }
+internal struct logic_error { }
+internal struct HINSTANCE__ { }
+internal struct _SHFILEINFOA { }
+internal struct _s__ThrowInfo { }
+internal struct _FILETIME { }
+internal struct _OVERLAPPED { }
+internal struct _SECURITY_ATTRIBUTES { }
+internal struct _WIN32_FIND_DATAA { }
+
+namespace std {
+    internal struct _String_base { }
+    internal struct _Nonscalar_ptr_iterator_tag { }
+    internal struct logic_error { }
+}
