@@ -420,6 +420,8 @@ namespace CompilationCleaner
             return false;
           }
 
+          pGroup.bBinSig = m_pChkBinSig.Checked;
+
           // Cleared only after both fields parse, so a failure on the signature leaves the flag
           // set even though the new patterns were already stored.
           m_uFlags &= ~kPattChanged;
@@ -520,7 +522,7 @@ namespace CompilationCleaner
       else
       {
         //  simple ASCII string
-        if (psSig.Length >= kMaxSigLen)
+        if (psSig.Length > kMaxSigLen)
         {
           psRes = "longer than 256-byte maximum allowed";
         }
@@ -941,6 +943,7 @@ namespace CompilationCleaner
           m_pLbxColl.Items[indColl] = psTag;
 
           m_uFlags |= kChangeMade;
+          m_pBtnOK.Enabled = true;
         }
       }
     }
@@ -1047,6 +1050,7 @@ namespace CompilationCleaner
           m_pLbxGrps.Items[indGrp] = psTag;
 
           m_uFlags |= kChangeMade;
+          m_pBtnOK.Enabled = true;
         }
       }
     }
