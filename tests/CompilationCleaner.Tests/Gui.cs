@@ -77,13 +77,11 @@ namespace CompilationCleaner.Tests
             Assert.Null(pBtnScan.Tag);
         }
 
-        public static string Write(string psDir, string psName, byte[] aHead, int iSize)
+        public static void Write(string psDir, string psName, byte[] aHead, int iSize)
         {
             byte[] aData = new byte[iSize];
             Array.Copy(aHead, aData, aHead.Length);
-            string psPath = Path.Combine(psDir, psName);
-            File.WriteAllBytes(psPath, aData);
-            return psPath;
+            File.WriteAllBytes(Path.Combine(psDir, psName), aData);
         }
 
         /// <summary>
