@@ -351,6 +351,12 @@ namespace CompilationCleaner
                 _AddPathToCboBox( sPaths );
             }
 
+            // With no filter selected (none stored as active) there is nothing to scan for.
+            if( m_pCboFilter.SelectedIndex < 0 )
+            {
+                return;
+            }
+
             MStorage.PattColl pColl =
                 m_pStorage.m_pStore.pColls[ m_pCboFilter.SelectedIndex ] as MStorage.PattColl;
             MFindFilesByPatternAndSig.ManagedPatternGroup[] aGrps =
@@ -606,7 +612,9 @@ namespace CompilationCleaner
 
             String sOldVal = null;
 
-            if( !bFirstLoad )
+            // With no filter selected (none stored as active) there is no old text, and the first
+            // filter is picked.
+            if( !bFirstLoad && null != m_pCboFilter.SelectedItem )
             {
                 // Keeps the old entry text so the same filter stays selected after the list is
                 // rebuilt, even if its position moves.

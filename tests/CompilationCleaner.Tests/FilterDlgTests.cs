@@ -47,6 +47,28 @@ namespace CompilationCleaner.Tests
         }
 
         [Fact]
+        public void WithNoActiveFilterStoredScanDoesNothingAndOKSelectsTheFirst()
+        {
+            Gui.NewProfile();
+            MStorage pStorage = new MStorage();
+            pStorage.LoadFromDisk();
+            pStorage.m_pStore.iActiveFilter = -1;
+            pStorage.SaveToDisk();
+
+            using (MainFrm pFrm = Gui.NewFrame())
+            {
+                ComboBox pFilter = Gui.Field<ComboBox>(pFrm, "m_pCboFilter");
+                Assert.Equal(-1, pFilter.SelectedIndex);
+                Gui.Scan(pFrm, Gui.JunkTree(), true);
+                Assert.Empty(Gui.Field<ListView>(pFrm, "m_pLV").Items);
+
+                pFrm.m_pStorage.m_pStore.pColls = pFrm.m_pStorage.GetDeepCopyOfPatternsCollection();
+                Gui.Call(pFrm, "_LoadFiltersCtrl", false);
+                Assert.Equal(0, pFilter.SelectedIndex);
+            }
+        }
+
+        [Fact]
         public void RenameAloneEnablesOK()
         {
             using (FilterDlg pDlg = new FilterDlg(MStorage.CreateDefaultPatterns()))
