@@ -91,7 +91,7 @@ internal partial class Module {
     }
 
 
-	public static unsafe void TidyPatternVector(i* e)
+	public static unsafe void TidyPatternVector(PatternVector* e)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
 		// Offsets 4, 8 and 12 hold the first, last and end-of-storage pointers; the elements are
@@ -100,7 +100,7 @@ internal partial class Module {
 		uint num = *(uint*)((int)e + 4);
 		if (num != 0)
 		{
-			DestroyPatterns((Pattern*)num, (Pattern*)(*(int*)((int)e + 8)), (h*)e, _Nonscalar_ptr_iterator_tag);
+			DestroyPatterns((Pattern*)num, (Pattern*)(*(int*)((int)e + 8)), (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
 			delete((void*)(*(uint*)((int)e + 4)));
 		}
 		*(uint*)((int)e + 4) = 0u;
@@ -108,7 +108,7 @@ internal partial class Module {
 		*(uint*)((int)e + 12) = 0u;
 	}
 
-	public static unsafe uint PatternVectorSize(i* e)
+	public static unsafe uint PatternVectorSize(PatternVector* e)
 	{
 		uint num = *(uint*)((int)e + 4);
 		int num2;
@@ -126,7 +126,7 @@ internal partial class Module {
 		return (uint)num2;
 	}
 
-	public static unsafe byte* StringCStr(b* e)
+	public static unsafe byte* StringCStr(StdString* e)
 	{
 		byte* result;
 		// Capacity at offset 24 of 16 or more means the characters live on the heap and offset 4
@@ -142,7 +142,7 @@ internal partial class Module {
 		return result;
 	}
 
-	public static unsafe void TidyWString(d* e)
+	public static unsafe void TidyWString(StdWString* e)
 	{
 		// Wide strings switch to heap storage at a capacity of 8 rather than 16, because each
 		// character takes two bytes in the same inline buffer.
@@ -155,22 +155,22 @@ internal partial class Module {
 		*(short*)((int)e + 4) = 0;
 	}
 
-	public static unsafe void ResizeWString(d* e, uint _Newsize)
+	public static unsafe void ResizeWString(StdWString* e, uint _Newsize)
 	{
 		uint num = *(uint*)((int)e + 20);
 		// Shrinking erases from the new size to the end; growing appends the missing count of zero
 		// characters, so a size of 10 on a 6-character string adds 4.
 		if (_Newsize <= num)
 		{
-			de(e, _Newsize, 4294967295u);
+			WStringErase(e, _Newsize, 4294967295u);
 		}
 		else
 		{
-			ch(e, _Newsize - num, '\0');
+			WStringAppend(e, _Newsize - num, '\0');
 		}
 	}
 
-	public static unsafe void ReserveWString(d* e, uint _Newcap)
+	public static unsafe void ReserveWString(StdWString* e, uint _Newcap)
 	{
 		uint num = *(uint*)((int)e + 20);
 		// Nothing changes when the request is below the current length or already equals the
@@ -178,14 +178,14 @@ internal partial class Module {
 		if (num <= _Newcap && *(int*)((int)e + 24) != (int)_Newcap)
 		{
 			uint num2 = num;
-			if (cp(e, _Newcap, true))
+			if (WStringGrow(e, _Newcap, true))
 			{
-				co(e, num2);
+				WStringSetLength(e, num2);
 			}
 		}
 	}
 
-	public static unsafe void TidyString(b* e)
+	public static unsafe void TidyString(StdString* e)
 	{
 		if (16u <= (uint)(*(int*)((int)e + 24)))
 		{
@@ -197,21 +197,21 @@ internal partial class Module {
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool WStringInside(d* e, char* _Ptr)
+	public static unsafe bool WStringInside(StdWString* e, char* _Ptr)
 	{
-		d* ptr;
+		StdWString* ptr;
 		int num;
 		char* ptr3;
 		char* ptr4;
 		uint num2 = *(uint*)((int)e + 24);
 		if (8u <= num2)
 		{
-			ptr = (d*)((int)e + 4);
+			ptr = (StdWString*)((int)e + 4);
 			num = *(int*)ptr;
 		}
 		else
 		{
-			ptr = (d*)((int)e + 4);
+			ptr = (StdWString*)((int)e + 4);
 			num = (int)ptr;
 		}
 		char* ptr2 = (char*)num;
@@ -236,13 +236,13 @@ internal partial class Module {
 		return false;
 	}
 
-	public static unsafe void DestroyPatternVectorRange(i* e, Pattern* _First, Pattern* _Last)
+	public static unsafe void DestroyPatternVectorRange(PatternVector* e, Pattern* _First, Pattern* _Last)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		DestroyPatterns(_First, _Last, (h*)e, _Nonscalar_ptr_iterator_tag);
+		DestroyPatterns(_First, _Last, (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
 	}
 
-	public static unsafe uint StringVectorSize(k* e)
+	public static unsafe uint StringVectorSize(StringVector* e)
 	{
 		uint num = *(uint*)((int)e + 4);
 		int num2;
@@ -258,19 +258,19 @@ internal partial class Module {
 		return (uint)num2;
 	}
 
-	public static unsafe void DestroyStringVectorRange(k* e, b* _First, b* _Last)
+	public static unsafe void DestroyStringVectorRange(StringVector* e, StdString* _First, StdString* _Last)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		DestroyStrings(_First, _Last, (j*)e, _Nonscalar_ptr_iterator_tag);
+		DestroyStrings(_First, _Last, (StringAllocator*)e, _Nonscalar_ptr_iterator_tag);
 	}
 
-	public static unsafe void TidyStringKeep(b* e, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
+	public static unsafe void TidyStringKeep(StdString* e, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
 	{
 		// When heap storage is in use, the first _Newsize bytes are copied back into the inline
 		// buffer before the heap block is freed, so the caller must keep _Newsize at 15 or below.
 		if (_Built && 16u <= (uint)(*(int*)((int)e + 24)))
 		{
-			b* ptr = (b*)((int)e + 4);
+			StdString* ptr = (StdString*)((int)e + 4);
 			byte* ptr2 = (byte*)(*(int*)ptr);
 			if (0u < _Newsize)
 			{
@@ -283,31 +283,31 @@ internal partial class Module {
 		*(sbyte*)((int)e + 4 + (int)_Newsize) = 0;
 	}
 
-	public static unsafe g* ConstructString(g* e, sbyte* _Ptr)
+	public static unsafe StdString* ConstructString(StdString* e, sbyte* _Ptr)
 	{
 		*(int*)((int)e + 24) = 15;
 		*(int*)((int)e + 20) = 0;
 		*(sbyte*)((int)e + 4) = 0;
 		uint num = strlen(_Ptr);
-		ef(e, _Ptr, num);
+		AssignString(e, _Ptr, num);
 		return e;
 	}
 
-	public static unsafe Pattern* FillPatternVector(i* e, Pattern* _Ptr, uint _Count, Pattern* _Val)
+	public static unsafe Pattern* FillPatternVector(PatternVector* e, Pattern* _Ptr, uint _Count, Pattern* _Val)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		ea(_Ptr, _Count, _Val, (h*)e, _Nonscalar_ptr_iterator_tag);
+		UninitFillPatterns(_Ptr, _Count, _Val, (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
 		// The returned pointer is one past the last filled element: _Count times 68 bytes beyond
 		// _Ptr.
 		_Ptr = (Pattern*)((int)(_Count * 68u) + (int)_Ptr);
 		return _Ptr;
 	}
 
-	public static unsafe b* FillStringVector(k* e, b* _Ptr, uint _Count, b* _Val)
+	public static unsafe StdString* FillStringVector(StringVector* e, StdString* _Ptr, uint _Count, StdString* _Val)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		eb(_Ptr, _Count, _Val, (j*)e, _Nonscalar_ptr_iterator_tag);
-		_Ptr = (b*)((int)(_Count * 28u) + (int)_Ptr);
+		UninitFillStrings(_Ptr, _Count, _Val, (StringAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		_Ptr = (StdString*)((int)(_Count * 28u) + (int)_Ptr);
 		return _Ptr;
 	}
 
@@ -372,10 +372,10 @@ internal partial class Module {
 		return _First1;
 	}
 
-	public static unsafe Pattern* CopyPatternVector(i* e, Pattern* _First, Pattern* _Last, Pattern* _Ptr)
+	public static unsafe Pattern* CopyPatternVector(PatternVector* e, Pattern* _First, Pattern* _Last, Pattern* _Ptr)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		return ed(_First, _Last, _Ptr, (h*)e, _Nonscalar_ptr_iterator_tag);
+		return UninitCopyPatterns(_First, _Last, _Ptr, (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
 	}
 
 	public static unsafe void FillPatterns(Pattern* _First, Pattern* _Last, Pattern* _Val)
@@ -391,8 +391,8 @@ internal partial class Module {
 			do
 			{
 				*(int*)_First = *(int*)_Val;
-				ef((g*)((int)_First + 4), (g*)ptr, 0u, 4294967295u);
-				ef((g*)((int)_First + 32), (g*)ptr2, 0u, 4294967295u);
+				AssignString((StdString*)((int)_First + 4), (StdString*)ptr, 0u, 4294967295u);
+				AssignString((StdString*)((int)_First + 32), (StdString*)ptr2, 0u, 4294967295u);
 				*(int*)((int)_First + 60) = *(int*)ptr3;
 				*(int*)((int)_First + 64) = *(int*)ptr4;
 				_First = (Pattern*)((int)_First + 68);
@@ -401,10 +401,10 @@ internal partial class Module {
 		}
 	}
 
-	public static unsafe b* CopyStringVector(k* e, b* _First, b* _Last, b* _Ptr)
+	public static unsafe StdString* CopyStringVector(StringVector* e, StdString* _First, StdString* _Last, StdString* _Ptr)
 	{
 		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		return ee(_First, _Last, _Ptr, (j*)e, _Nonscalar_ptr_iterator_tag);
+		return UninitCopyStrings(_First, _Last, _Ptr, (StringAllocator*)e, _Nonscalar_ptr_iterator_tag);
 	}
 
 	public static unsafe Pattern* CopyPatterns(Pattern* _First, Pattern* _Last, Pattern* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
@@ -414,8 +414,8 @@ internal partial class Module {
 			do
 			{
 				*(int*)_Dest = (int)(*(int*)((int)_First + 0));
-				ef((g*)((int)_Dest + 4), (g*)((int)_First + 4), 0u, 4294967295u);
-				ef((g*)((int)_Dest + 32), (g*)((int)_First + 32), 0u, 4294967295u);
+				AssignString((StdString*)((int)_Dest + 4), (StdString*)((int)_First + 4), 0u, 4294967295u);
+				AssignString((StdString*)((int)_Dest + 32), (StdString*)((int)_First + 32), 0u, 4294967295u);
 				*(int*)((int)_Dest + 60) = (int)(*(int*)((int)_First + 60));
 				*(int*)((int)_Dest + 64) = (int)(*(int*)((int)_First + 64));
 				_Dest = (Pattern*)((int)_Dest + 68);
@@ -426,13 +426,13 @@ internal partial class Module {
 		return _Dest;
 	}
 
-	public static unsafe void DestroyPatterns(Pattern* _First, Pattern* _Last, h* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe void DestroyPatterns(Pattern* _First, Pattern* _Last, PatternAllocator* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
 	{
 		if (_First != _Last)
 		{
 			do
 			{
-				cl(_First);
+				DestroyPattern(_First);
 				_First = (Pattern*)((int)_First + 68);
 			}
 			while (_First != _Last);
@@ -450,8 +450,8 @@ internal partial class Module {
 				_Last = (Pattern*)((int)_Last - 68);
 				_Dest = (Pattern*)((int)_Dest - 68);
 				*(int*)_Dest = (int)(*(int*)((int)_Last + 0));
-				ef((g*)((int)_Dest + 4), (g*)((int)_Last + 4), 0u, 4294967295u);
-				ef((g*)((int)_Dest + 32), (g*)((int)_Last + 32), 0u, 4294967295u);
+				AssignString((StdString*)((int)_Dest + 4), (StdString*)((int)_Last + 4), 0u, 4294967295u);
+				AssignString((StdString*)((int)_Dest + 32), (StdString*)((int)_Last + 32), 0u, 4294967295u);
 				*(int*)((int)_Dest + 60) = (int)(*(int*)((int)_Last + 60));
 				*(int*)((int)_Dest + 64) = (int)(*(int*)((int)_Last + 64));
 			}
@@ -460,22 +460,22 @@ internal partial class Module {
 		return _Dest;
 	}
 
-	public static unsafe b* CopyStrings(b* _First, b* _Last, b* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe StdString* CopyStrings(StdString* _First, StdString* _Last, StdString* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
 	{
 		if (_First != _Last)
 		{
 			do
 			{
-				dp(_Dest, _First, 0u, 4294967295u);
-				_Dest = (b*)((int)_Dest + 28);
-				_First = (b*)((int)_First + 28);
+				AssignString(_Dest, _First, 0u, 4294967295u);
+				_Dest = (StdString*)((int)_Dest + 28);
+				_First = (StdString*)((int)_First + 28);
 			}
 			while (_First != _Last);
 		}
 		return _Dest;
 	}
 
-	public static unsafe void DestroyStrings(b* _First, b* _Last, j* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe void DestroyStrings(StdString* _First, StdString* _Last, StringAllocator* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
 	{
 		if (_First != _Last)
 		{
@@ -490,28 +490,28 @@ internal partial class Module {
 				*(int*)((int)_First + 24) = 15;
 				*(int*)((int)_First + 20) = 0;
 				*(sbyte*)((int)_First + 4) = 0;
-				_First = (b*)((int)_First + 28);
+				_First = (StdString*)((int)_First + 28);
 			}
 			while (_First != _Last);
 		}
 	}
 
-	public static unsafe b* CopyStringsBackward(b* _First, b* _Last, b* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe StdString* CopyStringsBackward(StdString* _First, StdString* _Last, StdString* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
 	{
 		if (_First != _Last)
 		{
 			do
 			{
-				_Last = (b*)((int)_Last - 28);
-				_Dest = (b*)((int)_Dest - 28);
-				dp(_Dest, _Last, 0u, 4294967295u);
+				_Last = (StdString*)((int)_Last - 28);
+				_Dest = (StdString*)((int)_Dest - 28);
+				AssignString(_Dest, _Last, 0u, 4294967295u);
 			}
 			while (_Last != _First);
 		}
 		return _Dest;
 	}
 
-	public static unsafe void DestroyString(j* e, b* _Ptr)
+	public static unsafe void DestroyString(StringAllocator* e, StdString* _Ptr)
 	{
 		if (16u <= (uint)(*(int*)((int)_Ptr + 24)))
 		{
@@ -533,11 +533,11 @@ internal partial class Module {
 	{
 		// The message string sits at offset 12 of the exception object and follows the same
 		// inline-or-heap rule as other narrow strings.
-		std.logic_error* ptr = (std.logic_error*)((int)e + 12);
+		StdString* ptr = (StdString*)((int)e + 12);
 		return ((16u <= (uint)(*(int*)((int)ptr + 24))) ? ((sbyte*)(*(int*)((int)ptr + 4))) : ((sbyte*)((int)ptr + 4)));
 	}
 
-	public static unsafe void TidyBasicString(g* e)
+	public static unsafe void TidyBasicString(StdString* e)
 	{
 		if (16u <= (uint)(*(int*)((int)e + 24)))
 		{

@@ -8,27 +8,25 @@ using Pattern = garvolix._CFilePatternMatcher.Pattern;
 
 internal partial class Module {
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void de(d* p0, uint p1, uint p2);
+    public static extern unsafe void WStringErase(StdWString* p0, uint p1, uint p2);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void ch(d* p0, uint p1, char p2);
+    public static extern unsafe void WStringAppend(StdWString* p0, uint p1, char p2);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe bool cp(d* p0, uint p1, bool p2);
+    public static extern unsafe bool WStringGrow(StdWString* p0, uint p1, bool p2);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void co(d* p0, uint p1);
+    public static extern unsafe void WStringSetLength(StdWString* p0, uint p1);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void ef(g* p0, sbyte* p1, uint p2);
+    public static extern unsafe void AssignString(StdString* p0, sbyte* p1, uint p2);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void ef(g* p0, g* p1, uint p2, uint p3);
+    public static extern unsafe void AssignString(StdString* p0, StdString* p1, uint p2, uint p3);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void ea(Pattern* p0, uint p1, Pattern* p2, h* p3, _Nonscalar_ptr_iterator_tag p4);
+    public static extern unsafe void UninitFillPatterns(Pattern* p0, uint p1, Pattern* p2, PatternAllocator* p3, _Nonscalar_ptr_iterator_tag p4);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void eb(b* p0, uint p1, b* p2, j* p3, _Nonscalar_ptr_iterator_tag p4);
+    public static extern unsafe void UninitFillStrings(StdString* p0, uint p1, StdString* p2, StringAllocator* p3, _Nonscalar_ptr_iterator_tag p4);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe Pattern* ed(Pattern* p0, Pattern* p1, Pattern* p2, h* p3, _Nonscalar_ptr_iterator_tag p4);
+    public static extern unsafe Pattern* UninitCopyPatterns(Pattern* p0, Pattern* p1, Pattern* p2, PatternAllocator* p3, _Nonscalar_ptr_iterator_tag p4);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe b* ee(b* p0, b* p1, b* p2, j* p3, _Nonscalar_ptr_iterator_tag p4);
+    public static extern unsafe StdString* UninitCopyStrings(StdString* p0, StdString* p1, StdString* p2, StringAllocator* p3, _Nonscalar_ptr_iterator_tag p4);
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void dp(b* p0, b* p1, uint p2, uint p3);
-    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void cl(Pattern* p0);
+    public static extern unsafe void DestroyPattern(Pattern* p0);
 }
