@@ -93,14 +93,13 @@ internal partial class Module {
 
 	public static unsafe void TidyPatternVector(PatternVector* e)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
 		// Offsets 4, 8 and 12 hold the first, last and end-of-storage pointers; the elements are
 		// destroyed before the block is freed, and all three are zeroed so a second tidy does
 		// nothing.
 		uint num = *(uint*)((int)e + 4);
 		if (num != 0)
 		{
-			DestroyPatterns((Pattern*)num, (Pattern*)(*(int*)((int)e + 8)), (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
+			DestroyPatterns((Pattern*)num, (Pattern*)(*(int*)((int)e + 8)), (PatternAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 			delete((void*)(*(uint*)((int)e + 4)));
 		}
 		*(uint*)((int)e + 4) = 0u;
@@ -162,7 +161,7 @@ internal partial class Module {
 		// characters, so a size of 10 on a 6-character string adds 4.
 		if (_Newsize <= num)
 		{
-			WStringErase(e, _Newsize, 4294967295u);
+			WStringErase(e, _Newsize, uint.MaxValue);
 		}
 		else
 		{
@@ -238,8 +237,7 @@ internal partial class Module {
 
 	public static unsafe void DestroyPatternVectorRange(PatternVector* e, Pattern* _First, Pattern* _Last)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		DestroyPatterns(_First, _Last, (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		DestroyPatterns(_First, _Last, (PatternAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 	}
 
 	public static unsafe uint StringVectorSize(StringVector* e)
@@ -260,8 +258,7 @@ internal partial class Module {
 
 	public static unsafe void DestroyStringVectorRange(StringVector* e, StdString* _First, StdString* _Last)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		DestroyStrings(_First, _Last, (StringAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		DestroyStrings(_First, _Last, (StringAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 	}
 
 	public static unsafe void TidyStringKeep(StdString* e, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
@@ -295,8 +292,7 @@ internal partial class Module {
 
 	public static unsafe Pattern* FillPatternVector(PatternVector* e, Pattern* _Ptr, uint _Count, Pattern* _Val)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		UninitFillPatterns(_Ptr, _Count, _Val, (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		UninitFillPatterns(_Ptr, _Count, _Val, (PatternAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 		// The returned pointer is one past the last filled element: _Count times 68 bytes beyond
 		// _Ptr.
 		_Ptr = (Pattern*)((int)(_Count * 68u) + (int)_Ptr);
@@ -305,8 +301,7 @@ internal partial class Module {
 
 	public static unsafe StdString* FillStringVector(StringVector* e, StdString* _Ptr, uint _Count, StdString* _Val)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		UninitFillStrings(_Ptr, _Count, _Val, (StringAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		UninitFillStrings(_Ptr, _Count, _Val, (StringAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 		_Ptr = (StdString*)((int)(_Count * 28u) + (int)_Ptr);
 		return _Ptr;
 	}
@@ -334,13 +329,13 @@ internal partial class Module {
 	{
 		uint num2;
 		byte* ptr = _First1;
-		byte* num = (byte*)((int)_Count + (int)_First2);
+		byte* _Last2 = (byte*)((int)_Count + (int)_First2);
 		// Copy backwards only when the destination starts inside the source range, so overlapping
 		// bytes are read before they get overwritten; otherwise copy forwards.
-		if (_First2 < _First1 && _First1 < num)
+		if (_First2 < _First1 && _First1 < _Last2)
 		{
 			ptr = (byte*)((int)_First1 + (int)_Count);
-			_First2 = num;
+			_First2 = _Last2;
 			if (0u < _Count)
 			{
 				num2 = _Count;
@@ -374,8 +369,7 @@ internal partial class Module {
 
 	public static unsafe Pattern* CopyPatternVector(PatternVector* e, Pattern* _First, Pattern* _Last, Pattern* _Ptr)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		return UninitCopyPatterns(_First, _Last, _Ptr, (PatternAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		return UninitCopyPatterns(_First, _Last, _Ptr, (PatternAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 	}
 
 	public static unsafe void FillPatterns(Pattern* _First, Pattern* _Last, Pattern* _Val)
@@ -391,8 +385,8 @@ internal partial class Module {
 			do
 			{
 				*(int*)_First = *(int*)_Val;
-				AssignString((StdString*)((int)_First + 4), (StdString*)ptr, 0u, 4294967295u);
-				AssignString((StdString*)((int)_First + 32), (StdString*)ptr2, 0u, 4294967295u);
+				AssignString((StdString*)((int)_First + 4), (StdString*)ptr, 0u, uint.MaxValue);
+				AssignString((StdString*)((int)_First + 32), (StdString*)ptr2, 0u, uint.MaxValue);
 				*(int*)((int)_First + 60) = *(int*)ptr3;
 				*(int*)((int)_First + 64) = *(int*)ptr4;
 				_First = (Pattern*)((int)_First + 68);
@@ -403,21 +397,20 @@ internal partial class Module {
 
 	public static unsafe StdString* CopyStringVector(StringVector* e, StdString* _First, StdString* _Last, StdString* _Ptr)
 	{
-		std._Nonscalar_ptr_iterator_tag _Nonscalar_ptr_iterator_tag = default(std._Nonscalar_ptr_iterator_tag);
-		return UninitCopyStrings(_First, _Last, _Ptr, (StringAllocator*)e, _Nonscalar_ptr_iterator_tag);
+		return UninitCopyStrings(_First, _Last, _Ptr, (StringAllocator*)e, default(std._Nonscalar_ptr_iterator_tag));
 	}
 
-	public static unsafe Pattern* CopyPatterns(Pattern* _First, Pattern* _Last, Pattern* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe Pattern* CopyPatterns(Pattern* _First, Pattern* _Last, Pattern* _Dest, std._Nonscalar_ptr_iterator_tag _Tag)
 	{
 		if (_First != _Last)
 		{
 			do
 			{
-				*(int*)_Dest = (int)(*(int*)((int)_First + 0));
-				AssignString((StdString*)((int)_Dest + 4), (StdString*)((int)_First + 4), 0u, 4294967295u);
-				AssignString((StdString*)((int)_Dest + 32), (StdString*)((int)_First + 32), 0u, 4294967295u);
-				*(int*)((int)_Dest + 60) = (int)(*(int*)((int)_First + 60));
-				*(int*)((int)_Dest + 64) = (int)(*(int*)((int)_First + 64));
+				*(int*)_Dest = *(int*)_First;
+				AssignString((StdString*)((int)_Dest + 4), (StdString*)((int)_First + 4), 0u, uint.MaxValue);
+				AssignString((StdString*)((int)_Dest + 32), (StdString*)((int)_First + 32), 0u, uint.MaxValue);
+				*(int*)((int)_Dest + 60) = *(int*)((int)_First + 60);
+				*(int*)((int)_Dest + 64) = *(int*)((int)_First + 64);
 				_Dest = (Pattern*)((int)_Dest + 68);
 				_First = (Pattern*)((int)_First + 68);
 			}
@@ -426,7 +419,7 @@ internal partial class Module {
 		return _Dest;
 	}
 
-	public static unsafe void DestroyPatterns(Pattern* _First, Pattern* _Last, PatternAllocator* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe void DestroyPatterns(Pattern* _First, Pattern* _Last, PatternAllocator* _Al, std._Nonscalar_ptr_iterator_tag _Tag)
 	{
 		if (_First != _Last)
 		{
@@ -439,7 +432,7 @@ internal partial class Module {
 		}
 	}
 
-	public static unsafe Pattern* CopyPatternsBackward(Pattern* _First, Pattern* _Last, Pattern* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe Pattern* CopyPatternsBackward(Pattern* _First, Pattern* _Last, Pattern* _Dest, std._Nonscalar_ptr_iterator_tag _Tag)
 	{
 		if (_First != _Last)
 		{
@@ -449,24 +442,24 @@ internal partial class Module {
 				// their ranges. The return value is the start of the written range.
 				_Last = (Pattern*)((int)_Last - 68);
 				_Dest = (Pattern*)((int)_Dest - 68);
-				*(int*)_Dest = (int)(*(int*)((int)_Last + 0));
-				AssignString((StdString*)((int)_Dest + 4), (StdString*)((int)_Last + 4), 0u, 4294967295u);
-				AssignString((StdString*)((int)_Dest + 32), (StdString*)((int)_Last + 32), 0u, 4294967295u);
-				*(int*)((int)_Dest + 60) = (int)(*(int*)((int)_Last + 60));
-				*(int*)((int)_Dest + 64) = (int)(*(int*)((int)_Last + 64));
+				*(int*)_Dest = *(int*)_Last;
+				AssignString((StdString*)((int)_Dest + 4), (StdString*)((int)_Last + 4), 0u, uint.MaxValue);
+				AssignString((StdString*)((int)_Dest + 32), (StdString*)((int)_Last + 32), 0u, uint.MaxValue);
+				*(int*)((int)_Dest + 60) = *(int*)((int)_Last + 60);
+				*(int*)((int)_Dest + 64) = *(int*)((int)_Last + 64);
 			}
 			while (_Last != _First);
 		}
 		return _Dest;
 	}
 
-	public static unsafe StdString* CopyStrings(StdString* _First, StdString* _Last, StdString* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe StdString* CopyStrings(StdString* _First, StdString* _Last, StdString* _Dest, std._Nonscalar_ptr_iterator_tag _Tag)
 	{
 		if (_First != _Last)
 		{
 			do
 			{
-				AssignString(_Dest, _First, 0u, 4294967295u);
+				AssignString(_Dest, _First, 0u, uint.MaxValue);
 				_Dest = (StdString*)((int)_Dest + 28);
 				_First = (StdString*)((int)_First + 28);
 			}
@@ -475,7 +468,7 @@ internal partial class Module {
 		return _Dest;
 	}
 
-	public static unsafe void DestroyStrings(StdString* _First, StdString* _Last, StringAllocator* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe void DestroyStrings(StdString* _First, StdString* _Last, StringAllocator* _Al, std._Nonscalar_ptr_iterator_tag _Tag)
 	{
 		if (_First != _Last)
 		{
@@ -496,7 +489,7 @@ internal partial class Module {
 		}
 	}
 
-	public static unsafe StdString* CopyStringsBackward(StdString* _First, StdString* _Last, StdString* _Dest, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	public static unsafe StdString* CopyStringsBackward(StdString* _First, StdString* _Last, StdString* _Dest, std._Nonscalar_ptr_iterator_tag _Tag)
 	{
 		if (_First != _Last)
 		{
@@ -504,7 +497,7 @@ internal partial class Module {
 			{
 				_Last = (StdString*)((int)_Last - 28);
 				_Dest = (StdString*)((int)_Dest - 28);
-				AssignString(_Dest, _Last, 0u, 4294967295u);
+				AssignString(_Dest, _Last, 0u, uint.MaxValue);
 			}
 			while (_Last != _First);
 		}
