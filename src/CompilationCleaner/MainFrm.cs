@@ -325,7 +325,7 @@ namespace CompilationCleaner
 
                 for( i = 0; i < m_aPaths.Length; ++i )
                 {
-                    pFinder.FindFiles( m_aPaths[ i ] as string,
+                    pFinder.FindFiles( m_aPaths[ i ],
                         m_bSrchSubDirs, m_pDelCB );
                 }
 
@@ -662,8 +662,8 @@ namespace CompilationCleaner
         // ............................................................
         //
         private void m_pBtnClean_Click(
-            object __unnamed000,
-            System.EventArgs __unnamed001 )
+            object sender,
+            System.EventArgs e )
         {
             m_pBtnClean.Enabled = false;
 
@@ -706,9 +706,9 @@ namespace CompilationCleaner
                             // failed delete leaves the row in place, still checked.
                             m_pLV.Items.RemoveAt( i );
                         }
-                        catch( System.Exception __exception )
+                        catch( System.Exception ex )
                         {
-                            NiceMsgBox.MsgBox.Error( this, __exception.Message,
+                            NiceMsgBox.MsgBox.Error( this, ex.Message,
                                 this.Text );
                             // After a failure the button may turn back on if checked rows are
                             // left, so the user can try again.
@@ -727,16 +727,16 @@ namespace CompilationCleaner
 		
         // ............................................................
 		//
-		private void m_pMnuCheckAll_Click( object __unnamed000, System.EventArgs __unnamed001 ) { _CheckAllLvItems( true );  }
-		private void m_pMnuCheckNone_Click( object __unnamed000, System.EventArgs __unnamed001 ) { _CheckAllLvItems( false ); }
-		private void m_pMnuUnselAll_Click( object __unnamed000, System.EventArgs __unnamed001 ) { _SelAllLvItems( false ); }
-		private void m_pMnuSelAll_Click( object __unnamed000, System.EventArgs __unnamed001 ) { _SelAllLvItems( true ); }
-		private void m_pMnuCheckSel_Click( object __unnamed000, System.EventArgs __unnamed001 ) { _CheckSelLvItems( true ); }
-		private void m_pMnuUncheckSel_Click( object __unnamed000, System.EventArgs __unnamed001 ) { _CheckSelLvItems( false ); }
+		private void m_pMnuCheckAll_Click( object sender, System.EventArgs e ) { _CheckAllLvItems( true );  }
+		private void m_pMnuCheckNone_Click( object sender, System.EventArgs e ) { _CheckAllLvItems( false ); }
+		private void m_pMnuUnselAll_Click( object sender, System.EventArgs e ) { _SelAllLvItems( false ); }
+		private void m_pMnuSelAll_Click( object sender, System.EventArgs e ) { _SelAllLvItems( true ); }
+		private void m_pMnuCheckSel_Click( object sender, System.EventArgs e ) { _CheckSelLvItems( true ); }
+		private void m_pMnuUncheckSel_Click( object sender, System.EventArgs e ) { _CheckSelLvItems( false ); }
 
         // ............................................................
         //
-		private void m_pMnuInvSels_Click( object __unnamed000, System.EventArgs __unnamed001 )
+		private void m_pMnuInvSels_Click( object sender, System.EventArgs e )
 		{
 			for( int i = 0; i < m_pLV.Items.Count; i++ )
 			{
@@ -817,7 +817,7 @@ namespace CompilationCleaner
         // ............................................................
         //
         private void m_pLV_ColumnClick(
-            object __unnamed000,
+            object sender,
             ColumnClickEventArgs pColClickArgs )
         {
             if( m_pLvSorter == null )
@@ -901,7 +901,7 @@ namespace CompilationCleaner
             }
         }
 
-        private void MainFrm_Closed(object __unnamed000, System.EventArgs __unnamed001)
+        private void MainFrm_Closed(object sender, System.EventArgs e)
         {
             Debug.Assert( (m_pStorage != null) && (m_pStorage.m_pStore != null) );
 
@@ -937,7 +937,7 @@ namespace CompilationCleaner
             }
         }
 
-        private void m_pCboPaths_SelectedIndexChanged(object __unnamed000, System.EventArgs __unnamed001)
+        private void m_pCboPaths_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             int iIdx = m_pCboPaths.SelectedIndex;
 
