@@ -63,16 +63,16 @@ namespace CompilationCleaner
 
 					pNewGrp.psName	= string.Copy( pOldGrp.psName ) ;
 
-					iStrEntry		= pOldGrp.aPattStrs.Length ;
-					iByte			= 0 ;
+					ioldNumStrsInAPattGrp	= pOldGrp.aPattStrs.Length ;
+					iStrEntry				= 0 ;
 
-					pNewGrp.aPattStrs = new String[ iStrEntry ] ;
+					pNewGrp.aPattStrs = new String[ ioldNumStrsInAPattGrp ] ;
 																	
-					while( iByte < iStrEntry )
+					while( iStrEntry < ioldNumStrsInAPattGrp )
 					{
-						pNewGrp.aPattStrs[ iByte ] = string.Copy( pOldGrp.aPattStrs[ iByte ] ) ;
+						pNewGrp.aPattStrs[ iStrEntry ] = string.Copy( pOldGrp.aPattStrs[ iStrEntry ] ) ;
 
-						iByte++ ;
+						iStrEntry++ ;
 					}
 
 					// A null signature means the group has none. The copy keeps it null rather
