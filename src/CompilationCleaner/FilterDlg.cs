@@ -378,7 +378,7 @@ namespace CompilationCleaner
     {
       if ((m_uFlags & kPattChanged) != 0)
       {
-        Debug.Assert(((m_uFlags >> 2) & 1) == 0);
+        Debug.Assert((m_uFlags & kIgnoreSelChngEvent) == 0);
 
         MStorage.PattColl   pColl;
         MStorage.PattGroup  pGroup;
@@ -484,13 +484,13 @@ namespace CompilationCleaner
       string        psRes = null;
       // One byte per input character is always enough: a hex token needs at least one character,
       // so "4D 5A" (5 chars) yields 2 bytes.
-      byte[]        aBytes, x = new byte[psSig.Length];
+      byte[]        aBytes, aBuf = new byte[psSig.Length];
       char[]        atok;
       int           n, iOut = 0;
       string[]      aHex;
       uint          comp;
       
-      x.Initialize();
+      aBuf.Initialize();
 
       if (bBinHex)
       {
@@ -506,7 +506,7 @@ namespace CompilationCleaner
             if (comp > 255)
               psRes = "not composed of hex byte sequences";
             else
-              x[iOut++] = (byte)comp;
+              aBuf[iOut++] = (byte)comp;
           }
         }
         catch(Exception e)
@@ -537,7 +537,7 @@ namespace CompilationCleaner
             if (atok[n] < 32 || atok[n] > 126)
               psRes = "not all printable ASCII. To enter non-printables, use the hex entry method";
             else
-              x[iOut++] = (byte)(atok[n]);
+              aBuf[iOut++] = (byte)(atok[n]);
           }
         }
       }
@@ -550,7 +550,7 @@ namespace CompilationCleaner
           aBytes.Initialize();
           //  copy from local buffer to output buffer
           for(n = 0; n < iOut; n++)
-            aBytes[n] = x[n];
+            aBytes[n] = aBuf[n];
           pSigArr = aBytes;
           return null;
         }
